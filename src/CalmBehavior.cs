@@ -154,12 +154,12 @@ public class CalmBehavior
 
 	private void Jump()
 	{
-	
+		animator.Play("player_jump");
 	}
 
 	private void Crouch()
 	{
-		
+		animator.Play("player_crouch");
 	}
 
 	private void SetNextDestination()

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AudioHandler : MonoBehaviour
+{
+	public void Play(string soundName)
+	{
+		GameObject.Find(soundName).GetComponent<AudioSource>().Play();
+	}
+}
