@@ -245,6 +245,12 @@ public class Player : MonoBehaviour
 		else if (currentState == State.Angry)
 		{
 			currentState = State.Calm;
+			isTransforming = false;
+			StopCoroutine("CooldownRoutine");
+			while (angermeter.Count > 0)
+			{
+				Destroy(angermeter.Pop());
+			}
 			GetComponent<Animator>().SetBool("transform", false);
 			GetComponent<Animator>().SetInteger("Direction", 0);
 			GetComponent<Animator>().Play("player_idle_forward");

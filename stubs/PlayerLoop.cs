@@ -70,6 +70,12 @@ namespace UnityEngine
 			}
 		}
 
+		// A coroutine's enumerator is the compiler's class "<MethodName>d__N".
+		internal static void Stop(MonoBehaviour owner, string methodName)
+		{
+			coroutines.RemoveAll(coroutine => coroutine.owner == owner && coroutine.routine.GetType().Name.StartsWith("<" + methodName + ">"));
+		}
+
 		internal static void Destroy(Object target, float delay)
 		{
 			float due = Time.time + delay;

@@ -226,6 +226,12 @@ namespace UnityEngine
 			object[] arguments = method.GetParameters().Length == 0 ? null : new object[] { value };
 			PlayerLoop.Run(this, (System.Collections.IEnumerator)method.Invoke(this, arguments));
 		}
+
+		// Stops the coroutines of the named method that this script started.
+		public void StopCoroutine(string methodName)
+		{
+			PlayerLoop.Stop(this, methodName);
+		}
 	}
 
 	public class Animator : Component

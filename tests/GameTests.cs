@@ -215,9 +215,24 @@ public class GameTests
 		Assert.Equal(Player.State.Calm, State);
 		Assert.Contains(ignored, PlayerLoop.objects);
 		Play(0.2f);
+		int meter = Levels.Count("angermeter");
 		Place("walker", PlayerObject.transform.position);
 		PlayerLoop.Frame();
 		Assert.Equal(Player.State.Angry, State);
+		// The hazard touched while angry, before the transform ends, calms him and ends that anger's cool-down.
+		GameObject hazard = GameObject.Find("hazard");
+		hazard.transform.position = new Vector3(100, 100, 0);
+		Play(0.5f);
+		Anger();
+		Assert.Equal(Player.State.Calm, State);
+		Play(1.1f);
+		Assert.False(Played("fighting"));
+		Assert.Equal(meter, Levels.Count("angermeter"));
+		hazard.transform.position = new Vector3(100, 100, 0);
+		PlayerLoop.Frame();
+		Anger();
+		Play(4);
+		Assert.Equal(meter + 6, Levels.Count("angermeter"));
 	}
 
 	[Fact]
