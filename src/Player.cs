@@ -127,14 +127,20 @@ public class Player : MonoBehaviour
 		{
 			isTransforming = !isTransforming;
 			GameObject.Find("fighting").GetComponent<AudioSource>().Play();
-			SwitchStateEvent(this, EventArgs.Empty);
+			if (SwitchStateEvent != null)
+			{
+				SwitchStateEvent(this, EventArgs.Empty);
+			}
 		}
 	}
 
 	private IEnumerator CalmRoutine()
 	{
 		isGettingCalm = true;
-		SwitchStateEvent(this, EventArgs.Empty);
+		if (SwitchStateEvent != null)
+		{
+			SwitchStateEvent(this, EventArgs.Empty);
+		}
 		yield return new WaitForSeconds (1.0f);
 		isGettingCalm = false;
 	}

@@ -233,6 +233,14 @@ public class GameTests
 		Anger();
 		Play(4);
 		Assert.Equal(meter + 6, Levels.Count("angermeter"));
+		// Calm again with no walker left to hear it: NPCs anger him again after a second.
+		PlayerLoop.objects.FindAll(found => found.tag == "npc").ForEach(npc => Object.Destroy(npc));
+		Object.Destroy(GameObject.Find("globals").GetComponent<NpcSpawnController>());
+		Play(21.1f);
+		Assert.Equal(Player.State.Calm, State);
+		Place("walker", PlayerObject.transform.position);
+		PlayerLoop.Frame();
+		Assert.Equal(Player.State.Angry, State);
 	}
 
 	[Fact]
