@@ -189,7 +189,10 @@ public class Player : MonoBehaviour
 		int remainingHearts = PlayerInfo.ConsumeHealth(damage);
 		GameObject.Find("audio").GetComponent<AudioHandler>().Play ("playerhurt");
 		ShowHitEffect();
-		Destroy(hearts.Pop());
+		while (hearts.Count > remainingHearts)
+		{
+			Destroy(hearts.Pop());
+		}
 		if (remainingHearts <= 0)
 		{
 			OnPlayerDead();

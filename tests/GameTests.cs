@@ -179,7 +179,7 @@ public class GameTests
 		Place("walker", PlayerObject.transform.position);
 		PlayerLoop.Frame();
 		Assert.Equal(1, PlayerInfo.Health);
-		Assert.Equal(2, Levels.Count("heart"));
+		Assert.Equal(1, Levels.Count("heart"));
 		Assert.Equal(1, Levels.Count("bloodBurst"));
 		Assert.True(Played("playerhurt"));
 		Assert.False(Played("playerdead"));
