@@ -119,7 +119,7 @@ public class CalmBehavior
 		}
 		isIdle = false;
 
-		FollowCamera(velocity.magnitude);
+		FollowCamera(velocity.x);
 	}
 
 	private void SwitchDirection()

@@ -71,6 +71,10 @@ public class GameTests
 		PlayerObject.GetComponent<Player>().followCamera = false;
 		Play(1, KeyCode.D);
 		AssertNear(new Vector3(-4, 0, -10), Camera.main.transform.position);
+		PlayerObject.GetComponent<Player>().followCamera = true;
+		Play(1, KeyCode.A);
+		Play(0.2f);
+		AssertNear(new Vector3(-6, 0, -10), Camera.main.transform.position);
 	}
 
 	[Fact]
