@@ -11,6 +11,7 @@ public class CalmBehavior
 	};
 
 	private const float MIN_DISTANCE_TO_TARGET = 0.1f;
+	private const float CAMERA_TWEEN_TIME_SEC = 0.1f;
 
 	private GameObject playerObject;
 	private Animator animator;
@@ -34,7 +35,7 @@ public class CalmBehavior
 		animator = playerObject.GetComponent<Animator>();
 		animator.SetInteger("Direction", AnimationTransitions.WALK_FORWARD_IDLE);
 		cameraTweenArgs.Add("position", Vector3.zero);
-		cameraTweenArgs.Add("time", MIN_DISTANCE_TO_TARGET);
+		cameraTweenArgs.Add("time", CAMERA_TWEEN_TIME_SEC);
 		cameraTweenArgs.Add("easetype", iTween.EaseType.easeInExpo);
 	}
 
